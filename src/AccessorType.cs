@@ -1,0 +1,10 @@
+namespace Garretor.Recorders;
+
+/// <summary>
+/// The way an access went.
+/// </summary>
+public enum AccessorType
+{
+    Read,
+    Write,
+}
