@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Garretor.Comm.SYSMACGateway.EmMemoryProxyLib;
 using Garretor.Comms;
 
@@ -12,7 +13,12 @@ namespace Garretor.Comms.Accessors
     {
         public RpcEmMemory()
         {
+            Interlocked.Increment(ref _liveCount);
         }
+        /// <summary>
+        /// Instances not yet disposed. They share SYSMACGatewayProxy.Instance.
+        /// </summary>
+        private static int _liveCount;
         private bool disposedValue;
         /// <summary>
         /// Per-instance lock. It serialises only calls made through this object, not calls through
@@ -90,9 +96,12 @@ namespace Garretor.Comms.Accessors
             {
                 if (disposing)
                 {
-                    // Disposes SYSMACGatewayProxy.Instance itself, which every method here calls
-                    // through, rather than anything owned by this object.
-                    SYSMACGatewayProxy.Instance.Dispose();
+                    // SYSMACGatewayProxy.Instance is shared by every instance, so only the last
+                    // one disposed releases it.
+                    if (Interlocked.Decrement(ref _liveCount) == 0)
+                    {
+                        SYSMACGatewayProxy.Instance.Dispose();
+                    }
                 }
                 // Set even when not disposing, so a second Dispose does nothing.
                 disposedValue = true;

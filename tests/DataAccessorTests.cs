@@ -29,6 +29,8 @@ public class DataAccessorTests
     [Fact]
     public async Task WordIsReadBackAsWritten()
     {
+        // Disposing another accessor leaves the shared gateway proxy to this one.
+        new DataAccessor(new SYSMACGatewayConfig(), _recorder, NullLogger<DataAccessor>.Instance).Dispose();
         Assert.Equal(ExecuteCode.Ok, (await _accessor.WriteAsync(At(1000), -1)).Code);
         var read = _accessor.Read(At(1000));
         Assert.Equal((ExecuteCode.Ok, (short)-1), (read.Code, read.Result));
