@@ -160,8 +160,8 @@ internal class DataAccessor : ClassificationAccessor<short>
             str = str.PadRight(count.Value * 2, paddingChar);
         }
 
-        var textShifts = str.GetShorts(_encoding);
-        return WriteArray(address, new ArraySegment<short>(textShifts), ifWriteAccessRecord);
+        var textShorts = str.GetShorts(_encoding);
+        return WriteArray(address, new ArraySegment<short>(textShorts), ifWriteAccessRecord);
     }
 
     public async Task<ExecuteResult> WriteStringAsync(SYSMACGatewayAddress address, string str, int? count = default, char paddingChar = ' ', bool ifWriteAccessRecord = true)
