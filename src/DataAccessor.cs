@@ -35,7 +35,7 @@ internal class DataAccessor : ClassificationAccessor<short>
         lock (Accessor.SyncAccessor)
         {
             // Starts at 0, so a failed read reports Exception with value 0.
-            var v = (short)0;
+            short v = 0;
             try
             {
                 v = (short)EmMemory.ReadWord(address.Address);
@@ -79,7 +79,7 @@ internal class DataAccessor : ClassificationAccessor<short>
     {
         lock (Accessor.SyncAccessor)
         {
-            var r = (short[]?)null;
+            short[]? r = null;
             try
             {
                 // The proxy returns ints and only the low 16 bits are kept, so 0xFFFF becomes -1.
@@ -108,7 +108,7 @@ internal class DataAccessor : ClassificationAccessor<short>
             {
                 // Reverse of ReadArray: each short goes out as its unsigned value, so -1 is sent
                 // as 65535.
-                EmMemory.WriteWord(address.Address, data.Select(s => (ushort)s).Select(s => (int)s).ToArray());
+                EmMemory.WriteWord(address.Address, data.Select(s => (int)(ushort)s).ToArray());
                 // The segment itself is recorded, not the converted array.
                 return HandleWriteResult(address, data, ifWriteAccessRecord);
             }
